@@ -107,9 +107,9 @@ namespace SelvoVan.AWPIConfiguration.AWPIConfigurationControls
             Type[] types = assembly.GetTypes();
             foreach (Type type in types)
             {
-                IList<CustomAttributeData> assemblyAttributes = CustomAttributeData.GetCustomAttributes(type);
+                IList<CustomAttributeData> typeAttributes = CustomAttributeData.GetCustomAttributes(type);
 
-                if (DoAttributesMatch(assemblyAttributes, typeof(AWPIConfigurationControlObjectFactoryAttribute)))
+                if (DoAttributesMatch(typeAttributes, typeof(AWPIConfigurationControlObjectFactoryAttribute)))
                 {
                     Trace.WriteLine(string.Format(ResourcesAWPIConfigurationControls.AWPIObjectFactoryFoundMessage, type.ToString()));
                     awpiConfigurationControlObjectFactories.Add((AWPIConfigurationControlObjectFactory)assembly.CreateInstance(type.FullName));
