@@ -119,7 +119,7 @@ namespace SelvoVan.AWPIConfiguration.AWPIConfigurationControls
 
             if (!found)
             {
-                Trace.WriteLine(string.Format(ResourcesAWPIConfigurationControls.AWPIObjectFactoryNotFoundMessage));
+                Trace.WriteLine(ResourcesAWPIConfigurationControls.AWPIObjectFactoryNotFoundMessage);
             }
         }
 
